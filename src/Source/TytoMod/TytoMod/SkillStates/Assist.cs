@@ -62,6 +62,7 @@ namespace TytoMod.SkillStates
             bTunnelPref = Modules.Assets.blurTunnelEffect;
             bSlashPref = Modules.Assets.blurSlashEffect;
             featherPref = Modules.Assets.featherTrailEffect;
+            base.OnEnter();
 
             EffectManager.SimpleMuzzleFlash(featherPref, gameObject, "FeatherTrail", true);
 
@@ -93,8 +94,6 @@ namespace TytoMod.SkillStates
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.HiddenInvincibility, 0.5f * duration);
             }
-
-            base.OnEnter();
         }
 
         protected override void PlayAttackAnimation()
