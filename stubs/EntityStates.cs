@@ -15,7 +15,7 @@ public class EntityState
     protected float fixedAge;
     protected GameObject gameObject => outer.gameObject;
     protected Transform transform => outer.transform;
-    protected bool isAuthority => true; // the host is the one local player
+    protected bool isAuthority => true; // one local player
     protected CharacterBody characterBody => GetComponent<CharacterBody>();
     protected CharacterMotor characterMotor => GetComponent<CharacterMotor>();
     protected CharacterDirection characterDirection => GetComponent<CharacterDirection>();

@@ -53,5 +53,5 @@ namespace RoR2.ContentManagement
 }
 
 namespace RoR2.Orbs { public class Orb { } }
-namespace EntityStates.Commando { public class DodgeState : BaseState { public static float dodgeFOV = 60f; } }
+namespace EntityStates.Commando { public class DodgeState : BaseState { public static float dodgeFOV; } }
 namespace EntityStates.Huntress { public class ArrowRain : BaseState { public static GameObject areaIndicatorPrefab; public static float arrowRainRadius; } }

@@ -11,7 +11,7 @@ namespace RoR2;
 
 public class CharacterBody : MonoBehaviour
 {
-    [Flags] public enum BodyFlags : uint { None, IgnoreFallDamage }
+    [Flags] public enum BodyFlags { None, IgnoreFallDamage }
     public BodyFlags bodyFlags;
     public string baseNameToken;
     public float baseMoveSpeed, baseDamage, baseAttackSpeed, baseCrit, baseArmor, moveSpeed, damage, attackSpeed, crit, armor;

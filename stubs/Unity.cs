@@ -18,10 +18,11 @@ public record struct Vector3(float x, float y, float z)
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
+    public override string ToString() => $"({x}, {y}, {z})";
 }
 public record struct Vector2(float x, float y) { public float magnitude => (float)M.Sqrt(x * x + y * y); }
 public static class Mathf { public static float Lerp(float a, float b, float t) => a + (b - a) * M.Min(1, t); public static float Max(float a, float b) => M.Max(a, b); }
-public static class Random { static readonly System.Random random = new(); public static float value => (float)random.NextDouble(); }
+public static class Random { static System.Random random = new(); public static float value => (float)random.NextDouble(); }
 public static class Time { public static float fixedDeltaTime = 1 / 60f; public static float deltaTime => fixedDeltaTime; }
 public struct Ray(Vector3 origin, Vector3 direction) { public Vector3 origin = origin, direction = direction.normalized; }
 public record struct RaycastHit(Vector3 point, Vector3 normal);
@@ -74,7 +75,7 @@ public class Animator : Component { }
 public class Transform : Component
 {
     public Transform parent;
-    public Vector3 localPosition, localScale = new(1, 1, 1), up;
+    public Vector3 localPosition, localScale, up;
     public Vector3 position { get => parent ? parent.position + localPosition : localPosition; set => localPosition = parent ? value - parent.position : value; }
 }
 public class ScriptableObject : Object { public static T CreateInstance<T>() where T : ScriptableObject, new() => new(); }

@@ -13,7 +13,7 @@ namespace TytoMod.Modules
         internal static void Init(ManualLogSource logSource) => _logSource = logSource;
     }
 
-    // nothing in the mod reads a setting, fires a projectile or places an item display yet
+    // no line of the mod reads a setting, fires a projectile or places a display yet
     internal static class Config { internal static void ReadConfig() { } }
 
     internal static class Projectiles { internal static void RegisterProjectiles() { } }
