@@ -22,7 +22,6 @@ public static class Host
     public static Vector3 velocity => tyto.GetComponent<CharacterMotor>().velocity;
     public static string State(string machine = "Body") => EntityStateMachine.FindByCustomName(tyto, machine).state.GetType().Name;
 
-    // Commando's body under its key, the plug-in started, its content loaded
     static Host()
     {
         var commando = new GameObject("CommandoBody");

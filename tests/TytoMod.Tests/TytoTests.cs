@@ -22,7 +22,6 @@ public class TytoTests
     [Fact]
     public void PluginAddsTheTokensItNames() => Assert.Empty(pack.skillDefs.SelectMany(s => new[] { s.skillNameToken, s.skillDescriptionToken }).Append(pack.survivorDefs[0].descriptionToken).Except(Language.strings.Keys));
 
-    // each job, run by the example from its skill
     [Theory]
     [InlineData("Blur SwoopComplete SwoopImpact SwoopLoop SwoopWindup Whirlwind, TytoArmorBuff, 6 effects; Tyto:\n-\nSwoopComplete on Body, SwoopWindup on Body\nBlur on Body\nWhirlwind on Weapon")]
     [InlineData("Blur: speed 203, HiddenInvincibility; 96 BleedOnHit, hit 1; at 53 m, Idle")]
@@ -54,10 +53,14 @@ public class TytoTests
     }
 
     [Fact]
-    public void SwoopAimedWhereNoGroundIsLeapsAlongTheAim()
+    public void SwoopAimedWhereNoGroundIsLeapsAlongTheAimAndBlastsOnlyOnTheServer()
     {
         Spawn();
         Press(skills.secondary, new Vector3(0, 3, 4));
         Assert.Equal(new Vector3(0, 24, 32), velocity);
+        NetworkServer.active = false;
+        Step(2);
+        NetworkServer.active = true;
+        Assert.Equal(("Idle", 0), (State(), BlastAttack.fired.Count));
     }
 }

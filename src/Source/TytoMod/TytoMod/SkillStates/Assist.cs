@@ -317,7 +317,7 @@ namespace TytoMod.SkillStates
             blastAttack.attackerFiltering = AttackerFiltering.NeverHitSelf;
             blastAttack.teamIndex = base.teamComponent.teamIndex;
             blastAttack.damageType |= DamageType.Stun1s;
-            blastAttack.Fire();
+            if (NetworkServer.active) blastAttack.Fire();
         }
 
         public override void FixedUpdate()

@@ -19,7 +19,7 @@ namespace TytoMod.Modules.Survivors
             bodyPrefab = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Commando/CommandoBody.prefab").WaitForCompletion().InstantiateClone("TytoBody");
             bodyPrefab.GetComponent<CharacterBody>().baseNameToken = prefix + "NAME";
 
-            GameObject model = Assets.mainAssetBundle.LoadAsset<GameObject>("mdlTyto");
+            GameObject model = Object.Instantiate(Assets.mainAssetBundle.LoadAsset<GameObject>("mdlTyto"));
             model.transform.parent = bodyPrefab.transform;
             model.AddComponent<Animator>();
             bodyPrefab.GetComponent<ModelLocator>().modelTransform = model.transform;
