@@ -192,7 +192,7 @@ namespace TytoMod.SkillStates
             areaIndicatorPrefab = Addressables
             .LoadAssetAsync<GameObject>("RoR2/Base/Treebot/TreebotMortarAreaIndicator.prefab").WaitForCompletion();
 
-            if ((bool)EntityStates.Huntress.ArrowRain.areaIndicatorPrefab)
+            if (EntityStates.Huntress.ArrowRain.areaIndicatorPrefab)
                 {
                     areaIndicatorInstance = Object.Instantiate(EntityStates.Huntress.ArrowRain.areaIndicatorPrefab);
                     areaIndicatorInstance.transform.localScale =
@@ -412,7 +412,7 @@ namespace TytoMod.SkillStates
             .LoadAssetAsync<GameObject>("RoR2/Base/Treebot/TreebotMortarAreaIndicator.prefab").WaitForCompletion();
 
 
-            if ((bool)EntityStates.Huntress.ArrowRain.areaIndicatorPrefab)
+            if (EntityStates.Huntress.ArrowRain.areaIndicatorPrefab)
                 {
                     areaIndicatorInstance = Object.Instantiate(EntityStates.Huntress.ArrowRain.areaIndicatorPrefab);
                     areaIndicatorInstance.transform.localScale =
