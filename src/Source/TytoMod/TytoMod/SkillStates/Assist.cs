@@ -205,9 +205,8 @@ namespace TytoMod.SkillStates
         {
             if (areaIndicatorInstance)
             {
-                float maxDistance = 100f;
                 RaycastHit hitInfo;
-                if (Physics.Raycast(GetAimRay(), out hitInfo, maxDistance, LayerIndex.world.mask))
+                if (Physics.Raycast(GetAimRay(), out hitInfo, jumpRange, LayerIndex.world.mask))
                 {
                     areaIndicatorInstance.transform.position = hitInfo.point;
                     areaIndicatorInstance.transform.up = hitInfo.normal;
@@ -257,7 +256,7 @@ namespace TytoMod.SkillStates
             AkSoundEngine.PostEvent("SwoopL", gameObject);
             base.characterBody.bodyFlags |= CharacterBody.BodyFlags.IgnoreFallDamage;
             Ray aimRay = GetAimRay();
-            if (Util.CharacterRaycast(gameObject, aimRay, out raycastHit, 100f, LayerIndex.world.mask | LayerIndex.entityPrecise.mask, QueryTriggerInteraction.Ignore))
+            if (Util.CharacterRaycast(gameObject, aimRay, out raycastHit, jumpRange, LayerIndex.world.mask | LayerIndex.entityPrecise.mask, QueryTriggerInteraction.Ignore))
             {
                 float speed = magnitude;
                 Vector3 offset = raycastHit.point - aimRay.origin;
@@ -425,9 +424,8 @@ namespace TytoMod.SkillStates
         {
             if (areaIndicatorInstance)
             {
-                float maxDistance = 100f;
                 RaycastHit hitInfo;
-                if (Physics.Raycast(GetAimRay(), out hitInfo, maxDistance, LayerIndex.world.mask))
+                if (Physics.Raycast(GetAimRay(), out hitInfo, jumpRange, LayerIndex.world.mask))
                 {
                     areaIndicatorInstance.transform.position = hitInfo.point;
                     areaIndicatorInstance.transform.up = hitInfo.normal;
