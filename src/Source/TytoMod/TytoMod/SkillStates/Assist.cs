@@ -258,12 +258,11 @@ namespace TytoMod.SkillStates
             Ray aimRay = GetAimRay();
             if (Util.CharacterRaycast(gameObject, aimRay, out raycastHit, jumpRange, LayerIndex.world.mask | LayerIndex.entityPrecise.mask, QueryTriggerInteraction.Ignore))
             {
-                float speed = magnitude;
                 Vector3 offset = raycastHit.point - aimRay.origin;
                 Vector2 horizontal = new Vector2(offset.x, offset.z);
                 float horizontalDistance = horizontal.magnitude;
-                float y = Trajectory.CalculateInitialYSpeed(horizontalDistance / speed, offset.y);
-                Vector3 launchVelocity = new Vector3(horizontal.x / horizontalDistance * speed, y, horizontal.y / horizontalDistance * speed);
+                float y = Trajectory.CalculateInitialYSpeed(horizontalDistance / magnitude, offset.y);
+                Vector3 launchVelocity = new Vector3(horizontal.x / horizontalDistance * magnitude, y, horizontal.y / horizontalDistance * magnitude);
                 this.magnitude = launchVelocity.magnitude;
                 aimRay.direction = launchVelocity / this.magnitude;
             }
@@ -350,12 +349,11 @@ namespace TytoMod.SkillStates
             Ray aimRay = GetAimRay();
             if (Util.CharacterRaycast(gameObject, aimRay, out raycastHit, 100f, LayerIndex.world.mask | LayerIndex.entityPrecise.mask, QueryTriggerInteraction.Ignore))
             {
-                float speed = magnitude;
                 Vector3 offset = raycastHit.point - aimRay.origin;
                 Vector2 horizontal = new Vector2(offset.x, offset.z);
                 float horizontalDistance = horizontal.magnitude;
-                float y = Trajectory.CalculateInitialYSpeed(horizontalDistance / speed, offset.y);
-                Vector3 launchVelocity = new Vector3(horizontal.x / horizontalDistance * speed, y, horizontal.y / horizontalDistance * speed);
+                float y = Trajectory.CalculateInitialYSpeed(horizontalDistance / magnitude, offset.y);
+                Vector3 launchVelocity = new Vector3(horizontal.x / horizontalDistance * magnitude, y, horizontal.y / horizontalDistance * magnitude);
                 this.magnitude = launchVelocity.magnitude;
                 aimRay.direction = launchVelocity / this.magnitude;
             }
