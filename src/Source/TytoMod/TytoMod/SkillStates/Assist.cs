@@ -481,12 +481,12 @@ namespace TytoMod.SkillStates
             AkSoundEngine.PostEvent("BladeAttack", gameObject);
             animator = GetModelAnimator();
             muzzleString = "SpinAttack";
-            PlayAnimation("FullBody, Override", "WhirlwindAnim", "WhirlwindAnim.playbackRate", 4f);
+            PlayAnimation("FullBody, Override", "WhirlwindAnim", "WhirlwindAnim.playbackRate", duration);
             spinEffectPrefab = Modules.Assets.spinEffect;
 
             if (NetworkServer.active)
             {
-                base.characterBody.AddTimedBuff(RoR2Content.Buffs.CloakSpeed, 4);
+                base.characterBody.AddTimedBuff(RoR2Content.Buffs.CloakSpeed, duration);
             }
 
             PlaySpinEffect();
