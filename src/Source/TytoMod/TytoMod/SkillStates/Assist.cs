@@ -75,9 +75,9 @@ namespace TytoMod.SkillStates
                 forwardDirection = ((inputBank.moveVector == Vector3.zero) ? characterDirection.forward : inputBank.moveVector).normalized;
             }
 
-            Vector3 rhs = characterDirection ? characterDirection.forward : forwardDirection;
-            Vector3 right = Vector3.Cross(Vector3.up, rhs);
-            float forwardDot = Vector3.Dot(forwardDirection, rhs);
+            Vector3 forward = characterDirection ? characterDirection.forward : forwardDirection;
+            Vector3 right = Vector3.Cross(Vector3.up, forward);
+            float forwardDot = Vector3.Dot(forwardDirection, forward);
             float rightDot = Vector3.Dot(forwardDirection, right);
             RecalculateRollSpeed();
 
@@ -125,10 +125,10 @@ namespace TytoMod.SkillStates
             if (characterDirection) characterDirection.forward = forwardDirection;
             if (cameraTargetParams) cameraTargetParams.fovOverride = Mathf.Lerp(dodgeFOV, 60f, base.fixedAge / duration);
 
-            Vector3 normalized = (transform.position - previousPosition).normalized;
-            if (characterMotor && characterDirection && normalized != Vector3.zero)
+            Vector3 moveDirection = (transform.position - previousPosition).normalized;
+            if (characterMotor && characterDirection && moveDirection != Vector3.zero)
             {
-                Vector3 rollVelocity = normalized * rollSpeed;
+                Vector3 rollVelocity = moveDirection * rollSpeed;
                 float forwardSpeed = Mathf.Max(Vector3.Dot(rollVelocity, forwardDirection), 0f);
                 rollVelocity = forwardDirection * forwardSpeed;
                 rollVelocity.y = 0f;
